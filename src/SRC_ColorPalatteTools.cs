@@ -110,7 +110,7 @@ internal static class SRC_ColorPalatteTools
       DBGT.ODSN(LCS_ColorPaletteRawImgFileSize.ToString());
       if (LCS_ColorPaletteRawImgFileSize > LCS_MaxColorPaletteFileSizeBytes)
       { LCS_ErrorText = "File size ["
-                       +LCS_MaxColorPaletteFileSizeBytes.ToString()
+                       +LCS_ColorPaletteRawImgFileSize.ToString()
                        +"] exceeds maximum allowed color palatte file size ["
                        +LCS_MaxColorPaletteFileSizeBytes.ToString()
                        +"]";
@@ -140,8 +140,9 @@ internal static class SRC_ColorPalatteTools
       i = 0; il = LCS_ColorPaletteRawImgFileSize;
       Array.Resize<Color> (ref LCS_TargetColorSet, 0);
       DBGT.ODSN("");
-      // The test i + 10 < length keeps the colour bytes at i+7 to i+9 inside the buffer.
-      while ((i+SigLen+SigFill) < il)
+      // The test i + 10 <= length keeps the colour bytes at i+7 to i+9 inside the buffer, a last
+      // record that ends at the end of the file included.
+      while ((i+SigLen+SigFill) <= il)
       { if (IsByteSeqMatch(LCS_ColorPaletteRawImgBuf, i, Sig))
         { DBGT.ODHi((uint) i);
           DBGT.ODS("...");
