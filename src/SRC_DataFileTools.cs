@@ -4092,7 +4092,7 @@ internal static class SRC_DataFileTools
         {
           // The messages field may be missing or empty on a data line, so this group also matches
           // nothing.
-          XenotestDataFileLineRegExString += "(;(?<messages>[^;\n]+)|)";
+          XenotestDataFileLineRegExString += "(;(?<messages>[^;\n]*)|)";
         }
         XenotestDataFileLineRegExString += @"\n";
 
