@@ -76,7 +76,7 @@ internal static class DBGT
   }
 
   internal static void ODBi (bool ODBi_DebugBool)
-  { ODS(""); 
+  { ODSi("");
     ODB(ODBi_DebugBool);
   }
 
@@ -263,11 +263,11 @@ internal static class DBGT
     while (ODSSp_i < ODSSp_il)
     { ODSSp_Char1 = ODSSp_StringToShow.ToCharArray(ODSSp_i, 1);
       // Characters outside 32 to 126 are shown as a hex code; a tab becomes "<09>".
-      if (((byte) ODSSp_Char1[0]>=32) && ((byte) ODSSp_Char1[0]<=126))
+      if (((int) ODSSp_Char1[0]>=32) && ((int) ODSSp_Char1[0]<=126))
       { ODSSp_StringToShow2 += ODSSp_Char1[0].ToString();
       }
       else
-      { ODSSp_StringToShow2 += "<"+((byte) ODSSp_Char1[0]).ToString("X2")+">";
+      { ODSSp_StringToShow2 += "<"+((int) ODSSp_Char1[0]).ToString("X2")+">";
       }
       ODSSp_i++;
     }

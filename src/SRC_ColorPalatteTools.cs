@@ -102,7 +102,7 @@ internal static class SRC_ColorPalatteTools
 
     try
     { DBGT.ODSi(".Open '"+LCS_ColorPalatteFileFQP+"'...");
-      LCS_ColorPaletteFileStrm = new BinaryReader(File.Open(LCS_ColorPalatteFileFQP, FileMode.Open));
+      LCS_ColorPaletteFileStrm = new BinaryReader(File.Open(LCS_ColorPalatteFileFQP, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
       DBGT.ODSN("OK");
           
       DBGT.ODSi(".Determine file length...");

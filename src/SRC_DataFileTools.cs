@@ -1913,7 +1913,21 @@ internal static class SRC_DataFileTools
 
           string S3T_TagTemp = S3T_DataFileLine_ParsedData[3];
 
-          float S3T_TagTemp_Val = Convert.ToSingle(S3T_TagTemp);
+          float S3T_TagTemp_Val;
+
+          // A reading that is empty or not a number in the current culture is logged like a line
+          // of the wrong structure and skipped.
+          if (float.TryParse(S3T_TagTemp, out S3T_TagTemp_Val) != true)
+          {
+            if (WriteDiagInfoLine(DiagInfoLogFileStream, " # Line " + (DataFile_Lines_GenFileOffs + 1).ToString("0000") + "...INVALID SOURCE RECORD STRUCTURE..." + S3T_DataFileLine, out BPADFS3T_ErrorText, true) != true)
+            {
+              return (false);
+            }
+            TotalInvalidS3TSourceDataFileRecordCount++;
+
+            continue;
+
+          } // end if(float.TryParse() != true) ...
 
           // A second reading for a tag within one frame is logged and dropped. The first value
           // wins and the tag is flagged as duplicated for this frame.

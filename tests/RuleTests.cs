@@ -24,7 +24,7 @@ namespace InSight.Tests
         S3T(2, 42, "T1"), S3T(2, 43, "T1"), S3T(2, 52, "T2"), S3T(2, 32, "REFTAG"),
         S3T(3, 44, "T1"), S3T(3, 49, "BADTAG"), S3T(3, 33, "REFTAG"),
         S3T(4, 45, "T1"), S3T(4, 54, "T2"), S3T(4, 34, "REFTAG"),
-        S3T(5, 46, "T1"), S3T(5, 55, "T2"), S3T(5, 35, "REFTAG"),
+        S3T(5, 46, "T1"), "01.02.2026;10:00:05;5;;T2", S3T(5, 55, "T2"), S3T(5, 35, "REFTAG"),
         S3T(6, 47, "T1"), S3T(6, 56, "T9"), S3T(6, 57, "T2"), S3T(6, 36, "REFTAG"));
 
       Assert.True(SRC_DataFileTools.GraphDataFile_S3TRDG(Handle, FQP, out ErrorText), ErrorText);
@@ -34,7 +34,9 @@ namespace InSight.Tests
       AssertLogCount(Log, "Unexpected Tag Name", 1);
       AssertLogCount(Log, "Duplicate Tag Name", 1);
       AssertLogCount(Log, "Missing Tag Name", 1);
+      AssertLogCount(Log, "Invalid Source Record Structure", 1);
       Assert.Contains(Log, L => L.Contains("MISSING TAG NAME -> T2"));
+      Assert.Contains(Log, L => L.Contains("INVALID SOURCE RECORD STRUCTURE...01.02.2026;10:00:05;5;;T2"));
       Assert.Equal(7, TempLines("f.rdg").Length);
     }
 
@@ -109,6 +111,12 @@ namespace InSight.Tests
       File.WriteAllBytes(Exact, new byte[] { 9, 0, 5, 5, 0, 0, 0, 0, 3, 2, 1, 0, 5, 5, 0, 0, 0, 0, 6, 5, 4 });
       Assert.Equal(SRC_ColorPalatteTools.CPToolsBoolWithErrType.CPBoolWErr_TRUE, SRC_ColorPalatteTools.LoadColorSet(Exact, false, ref Colors, out ErrorText));
       Assert.Equal(new[] { Color.FromArgb(1, 2, 3), Color.FromArgb(4, 5, 6) }, Colors);
+
+      // A palette that another reader holds open is read all the same.
+      using (File.OpenRead(Exact))
+      {
+        Assert.Equal(SRC_ColorPalatteTools.CPToolsBoolWithErrType.CPBoolWErr_TRUE, SRC_ColorPalatteTools.LoadColorSet(Exact, false, ref Colors, out ErrorText));
+      }
     }
   }
 }
