@@ -169,7 +169,7 @@ internal static class SRC_DataFileTools
 
     private static string _DataFileTools_SchemaINIFile_ALL_TimeDataType = "Single";
     private static string _DataFileTools_SchemaINIFile_ALL_ReadingDataType = "Single";
-    private static string _DateFileTools_SchemaINIFile_ALL_TagNameDataType = "Text";
+    private static string _DataFileTools_SchemaINIFile_ALL_TagNameDataType = "Text";
     private static string _DataFileTools_SchemaINIFile_ALL_FieldNameFieldTypeSep = "   ";
 
     private static string _DataFileTools_SchemaINIFile_RAW_OrgTimeFieldName = "S3T_ORGTIME";
@@ -736,10 +736,8 @@ internal static class SRC_DataFileTools
 
         string ChStudy_S3TRawDataFileAsTimeRelativeFQP;
         string ChStudy_S3TRawDataFileAsTimeRelative_SchemaINIFQP;
-        string ChStudy_S3TDataFileTagName;
 
         ChStudy_S3TDataFileFQP = GDFS3TRaw_S3TDataFileFQP;
-        ChStudy_S3TDataFileTagName = Path.GetFileName(ChStudy_S3TDataFileFQP);
         ChStudy_S3TRawDataFileAsTimeRelativeFQP = Path.Combine(_InSight_Globals.InSight_TempFilePath, "f" + Path.GetExtension(ChStudy_S3TDataFileFQP));
         ChStudy_S3TRawDataFileAsTimeRelative_SchemaINIFQP = Path.Combine(_InSight_Globals.InSight_AppPath, SRC_DataFileTools._DataFileTools_SchemaINIFileName);
 
@@ -989,10 +987,8 @@ internal static class SRC_DataFileTools
 
         string ChStudy_S3TDataFileAsFlatFileFQP;
         string ChStudy_S3TDataFileAsFlatFile_SchemaINIFQP;
-        string ChStudy_S3TDataFileTagName;
 
         ChStudy_S3TDataFileFQP = GDFS3TRdg_S3TDataFileFQP;
-        ChStudy_S3TDataFileTagName = Path.GetFileName(ChStudy_S3TDataFileFQP);
         ChStudy_S3TDataFileAsFlatFileFQP = Path.Combine(_InSight_Globals.InSight_TempFilePath, "f" + Path.GetExtension(ChStudy_S3TDataFileFQP));
         ChStudy_S3TDataFileAsFlatFile_SchemaINIFQP = Path.Combine(_InSight_Globals.InSight_AppPath, SRC_DataFileTools._DataFileTools_SchemaINIFileName);
 
@@ -1223,11 +1219,11 @@ internal static class SRC_DataFileTools
       StreamWriter TargetWriteToDataFileStream = null;
       StreamWriter DiagInfoLogFileStream = null;
 
-      string Trg_RndMt_RDGDataFilePath = Path.GetDirectoryName(BTRDFS3T_TargetTimeRelativeRawFileFQP);
-      string Trg_RndMt_RDGDataFileName = Path.GetFileNameWithoutExtension(BTRDFS3T_TargetTimeRelativeRawFileFQP);
+      string BTRDFS3T_TargetDataFilePath = Path.GetDirectoryName(BTRDFS3T_TargetTimeRelativeRawFileFQP);
+      string BTRDFS3T_TargetDataFileName = Path.GetFileNameWithoutExtension(BTRDFS3T_TargetTimeRelativeRawFileFQP);
 
-      string DiagInfoLogFileFQP = Path.Combine(Trg_RndMt_RDGDataFilePath, Trg_RndMt_RDGDataFileName) + ".LOG";
-      string AccumDataFileTagNameSetFileFQP = Path.Combine(Trg_RndMt_RDGDataFilePath, Trg_RndMt_RDGDataFileName) + ".TAG";
+      string DiagInfoLogFileFQP = Path.Combine(BTRDFS3T_TargetDataFilePath, BTRDFS3T_TargetDataFileName) + ".LOG";
+      string AccumDataFileTagNameSetFileFQP = Path.Combine(BTRDFS3T_TargetDataFilePath, BTRDFS3T_TargetDataFileName) + ".TAG";
 
       BTRDFS3T_ErrorText = "<Undefined>";
 
@@ -1606,7 +1602,7 @@ internal static class SRC_DataFileTools
 
         TrgDatSrc_SchemaINIFile_DataColList[TrgDatSrc_SchemaINIFileBaseLineSetExt_LBound] =
           "Col" + TrgDatSrc_SchemaINIFileFieldStartColNum + "=" + SRC_DataFileTools._DataFileTools_SchemaINIFile_RAW_TagNameFieldName +
-          _DataFileTools_SchemaINIFile_ALL_FieldNameFieldTypeSep + SRC_DataFileTools._DateFileTools_SchemaINIFile_ALL_TagNameDataType;
+          _DataFileTools_SchemaINIFile_ALL_FieldNameFieldTypeSep + SRC_DataFileTools._DataFileTools_SchemaINIFile_ALL_TagNameDataType;
         TrgDatSrc_SchemaINIFileBaseLineSetExt_LBound++; TrgDatSrc_SchemaINIFileFieldStartColNum++;
 
         TrgDatSrc_SchemaINIFile_DataColList[TrgDatSrc_SchemaINIFileBaseLineSetExt_LBound] =
@@ -2241,8 +2237,6 @@ internal static class SRC_DataFileTools
         //
         string ChStudy_XenotestDataFileFQP = DataFileFQP;
 
-        string DataFileName = Path.GetFileName(ChStudy_XenotestDataFileFQP);
-
         string ChStudy_XenotestDataFileAsFlatFileFQP = Path.Combine(_InSight_Globals.InSight_TempFilePath, "f" + Path.GetExtension(ChStudy_XenotestDataFileFQP));
 
         string ChStudy_XenotestDataFileAsFlatFile_SchemaINIFQP = Path.Combine(_InSight_Globals.InSight_AppPath, SRC_DataFileTools._DataFileTools_SchemaINIFileName);
@@ -2445,7 +2439,7 @@ internal static class SRC_DataFileTools
 
     public static bool GraphDataFile_CISeries(int GDFCIS_TargetGrafContextHandle, string GDFCIS_CIDataFileFQP, out string GDFCIS_ErrorText, int GDFCIS_TemplateGrafContextHandle = -1 /* opt parm */, string GDFCIS_FullLegendTitleText = "" /* opt parm */, bool GDFCIS_UpdateTargetGrafContextGrafNav = true /* opt parm */, bool GDFCIS_RevealTargetGrafContext = true /* opt parm */, bool GDFCIS_IsLegacyFile = false)
     {
-      string CICIS_ErrorText;
+      string GTrac_ErrorText;
 
       GrafTrac.API.DBToolsDataSourceAddressInfoType GTrac_DataSourceAddressInfoObj;
       Color[] colorPalatte = new Color[0];
@@ -2475,12 +2469,12 @@ internal static class SRC_DataFileTools
 
       LoadPreferredColorPalatte(DataFileContentID, DefaultColPaletteFileName, ref colorPalatte);
  
-      if (GrafTrac.API.GrafTrac_ClearDataSourceFieldGroupInfoAndCheckboxes(GDFCIS_TargetGrafContextHandle, out CICIS_ErrorText) != true)
+      if (GrafTrac.API.GrafTrac_ClearDataSourceFieldGroupInfoAndCheckboxes(GDFCIS_TargetGrafContextHandle, out GTrac_ErrorText) != true)
       {
         //
         // Error clearing field group info
         //
-        GDFCIS_ErrorText = CICIS_ErrorText;
+        GDFCIS_ErrorText = GTrac_ErrorText;
       }
       else
       {
@@ -2507,13 +2501,13 @@ internal static class SRC_DataFileTools
           ChStudy_CIDataFileAsFlatFileFQP,
           ChStudy_CIDataFileAsFlatFile_SchemaINIFQP,
           out GraphFieldInfoSet,
-          out CICIS_ErrorText,
+          out GTrac_ErrorText,
           GDFCIS_IsLegacyFile) != true)
         {
           //
           // Error generating intermediate file
           //
-          GDFCIS_ErrorText = CICIS_ErrorText;
+          GDFCIS_ErrorText = GTrac_ErrorText;
 
         } // end if(SRC_DataFileTools.BuildCISeriesFlatDataFile() != true) ...
         else
@@ -2521,22 +2515,22 @@ internal static class SRC_DataFileTools
           //
           // Connect data info to GrafContext...it'll clean up after itself if need be
           //
-          if (GrafTrac.API.GrafTrac_BuildDataSourceAddressInfo_DELIMTEXT(ChStudy_CIDataFileAsFlatFileFQP, "", Int32.MaxValue, Int32.MaxValue, out GTrac_DataSourceAddressInfoObj, out CICIS_ErrorText) != true)
+          if (GrafTrac.API.GrafTrac_BuildDataSourceAddressInfo_DELIMTEXT(ChStudy_CIDataFileAsFlatFileFQP, "", Int32.MaxValue, Int32.MaxValue, out GTrac_DataSourceAddressInfoObj, out GTrac_ErrorText) != true)
           {
             //
             // Error building GrafTrac data source address info for intermediate file
             //
-            GDFCIS_ErrorText = CICIS_ErrorText;
+            GDFCIS_ErrorText = GTrac_ErrorText;
 
           } // end if(GrafTrac.API.GrafTrac_BuildDataSourceAddressInfo_DELIMTEXT() != true) ...
           else
           {
-            if (GrafTrac.API.GrafTrac_ConnectDataSourceToGrafContext(GDFCIS_TargetGrafContextHandle, GTrac_DataSourceAddressInfoObj, out CICIS_ErrorText) != true)
+            if (GrafTrac.API.GrafTrac_ConnectDataSourceToGrafContext(GDFCIS_TargetGrafContextHandle, GTrac_DataSourceAddressInfoObj, out GTrac_ErrorText) != true)
             {
               //
               // Error connecting GrafTrac data source to graph context
               //
-              GDFCIS_ErrorText = CICIS_ErrorText;
+              GDFCIS_ErrorText = GTrac_ErrorText;
 
             } // end if(GrafTrac.API.GrafTrac_ConnectDataSourceToGrafContext() != true) ...
             else
@@ -2585,20 +2579,20 @@ internal static class SRC_DataFileTools
                     }
                     colorPaletteOffs++;
 
-                    if (GrafTrac.API.GrafTrac_PopulateDataSourceFieldGroup(InSight.Translation.GetTranslation(DescriptorInUILanguage), TheDisplayField.ToString(), ColorToUse, YAxisAssociation, DashedLine, out GrafFieldGroupInfoObj, out CICIS_ErrorText) != true)
+                    if (GrafTrac.API.GrafTrac_PopulateDataSourceFieldGroup(InSight.Translation.GetTranslation(DescriptorInUILanguage), TheDisplayField.ToString(), ColorToUse, YAxisAssociation, DashedLine, out GrafFieldGroupInfoObj, out GTrac_ErrorText) != true)
                     {
                       // there was an error populating data source field group
-                      GDFCIS_ErrorText = CICIS_ErrorText;
+                      GDFCIS_ErrorText = GTrac_ErrorText;
                       break;
 
                     } // end if(GrafTrac.API.GrafTrac_PopulateDataSourceFieldInfo() ...
 
                     GrafFieldGroupInfoObj.GroupActive = InitiallyDisplayed;
 
-                    if (GrafTrac.API.GrafTrac_AddDataSourceFieldGroupToGrafTracContext(GDFCIS_TargetGrafContextHandle, GrafFieldGroupInfoObj, out CICIS_ErrorText) != true)
+                    if (GrafTrac.API.GrafTrac_AddDataSourceFieldGroupToGrafTracContext(GDFCIS_TargetGrafContextHandle, GrafFieldGroupInfoObj, out GTrac_ErrorText) != true)
                     {
                       // there was an error populating data source field group
-                      GDFCIS_ErrorText = CICIS_ErrorText;
+                      GDFCIS_ErrorText = GTrac_ErrorText;
                       break;
 
                     } // end ese if(GrafTrac.API.GrafTrac_AddDataSourceFieldInfo())...
@@ -2610,19 +2604,19 @@ internal static class SRC_DataFileTools
                 {
                   //
                   // Define GrafNav settings...
-                  if (GrafTrac.API.GrafTrac_SetGrafNavScopeLimits(GDFCIS_TargetGrafContextHandle, 1.0, 100.0 /* 100 hours */, out CICIS_ErrorText) != true)
+                  if (GrafTrac.API.GrafTrac_SetGrafNavScopeLimits(GDFCIS_TargetGrafContextHandle, 1.0, 100.0 /* 100 hours */, out GTrac_ErrorText) != true)
                   {
-                    GDFCIS_ErrorText = CICIS_ErrorText;
+                    GDFCIS_ErrorText = GTrac_ErrorText;
 
                   } // end if(GrafTrac.API.GrafTrac_SetGrafNavScopeLimits())...
-                  else if (GrafTrac.API.GrafTrac_SetGrafNavScopeFine(GDFCIS_TargetGrafContextHandle, 10.0 /* 10 hours */, out CICIS_ErrorText) != true)
+                  else if (GrafTrac.API.GrafTrac_SetGrafNavScopeFine(GDFCIS_TargetGrafContextHandle, 10.0 /* 10 hours */, out GTrac_ErrorText) != true)
                   {
-                    GDFCIS_ErrorText = CICIS_ErrorText;
+                    GDFCIS_ErrorText = GTrac_ErrorText;
 
                   } // end else if(GrafTrac.API.GrafTrac_SetGrafNavScopeFine())...
-                  else if (GrafTrac.API.GrafTrac_SetGrafNavPositionFine(GDFCIS_TargetGrafContextHandle, 100.0 /* 100 hours */, out CICIS_ErrorText) != true)
+                  else if (GrafTrac.API.GrafTrac_SetGrafNavPositionFine(GDFCIS_TargetGrafContextHandle, 100.0 /* 100 hours */, out GTrac_ErrorText) != true)
                   {
-                    GDFCIS_ErrorText = CICIS_ErrorText;
+                    GDFCIS_ErrorText = GTrac_ErrorText;
                   }
 
                 } // end if(GDFCIS_ErrorText == "") ...
@@ -2630,14 +2624,14 @@ internal static class SRC_DataFileTools
               else
               {
                 // use an existing graphic display context as a template for the new one...
-                if (GrafTrac.API.GrafTrac_CopyGrafContextState(GDFCIS_TemplateGrafContextHandle, GDFCIS_TargetGrafContextHandle, true, true, out CICIS_ErrorText) != true)
+                if (GrafTrac.API.GrafTrac_CopyGrafContextState(GDFCIS_TemplateGrafContextHandle, GDFCIS_TargetGrafContextHandle, true, true, out GTrac_ErrorText) != true)
                 {
-                  GDFCIS_ErrorText = CICIS_ErrorText;
+                  GDFCIS_ErrorText = GTrac_ErrorText;
 
                 } // end if(GrafTrac.API.GrafTrac_CopyGrafContext() ...
-                else if (GrafTrac.API.GrafTrac_SetGrafContextFullLegendTitleInfo(GDFCIS_TargetGrafContextHandle, GDFCIS_FullLegendTitleText, "", 0f, out CICIS_ErrorText) != true)
+                else if (GrafTrac.API.GrafTrac_SetGrafContextFullLegendTitleInfo(GDFCIS_TargetGrafContextHandle, GDFCIS_FullLegendTitleText, "", 0f, out GTrac_ErrorText) != true)
                 {
-                  GDFCIS_ErrorText = CICIS_ErrorText;
+                  GDFCIS_ErrorText = GTrac_ErrorText;
                 }
 
               } // end else from if(GDFCIS_TemplateGrafContextHandle == -1) ...
@@ -2649,16 +2643,16 @@ internal static class SRC_DataFileTools
               {
                 // There was an error linking the file.
               }
-              else if (GrafTrac.API.GrafTrac_SetupDataSourceFieldGroupCheckboxes(GDFCIS_TargetGrafContextHandle, 6 /* 6 *.70 = ~4; 333 *.6 = 200; */, "Arial", 10.0f /* 12.0 *.70 = ~8.4; */, out CICIS_ErrorText) != true)
+              else if (GrafTrac.API.GrafTrac_SetupDataSourceFieldGroupCheckboxes(GDFCIS_TargetGrafContextHandle, 6 /* 6 *.70 = ~4; 333 *.6 = 200; */, "Arial", 10.0f /* 12.0 *.70 = ~8.4; */, out GTrac_ErrorText) != true)
               {
-                GDFCIS_ErrorText = CICIS_ErrorText;
+                GDFCIS_ErrorText = GTrac_ErrorText;
 
               } // end if(GrafTrac.API.GrafTrac_SetupDataSourceFieldGroupCheckboxes() ...
               //
               // Finally, update GrafContext and reveal if all else above is OK
-              else if (GrafTrac.API.GrafTrac_UpdateGrafContext(GDFCIS_TargetGrafContextHandle, GDFCIS_UpdateTargetGrafContextGrafNav, true, GDFCIS_RevealTargetGrafContext, out CICIS_ErrorText) != true)
+              else if (GrafTrac.API.GrafTrac_UpdateGrafContext(GDFCIS_TargetGrafContextHandle, GDFCIS_UpdateTargetGrafContextGrafNav, true, GDFCIS_RevealTargetGrafContext, out GTrac_ErrorText) != true)
               {
-                GDFCIS_ErrorText = CICIS_ErrorText;
+                GDFCIS_ErrorText = GTrac_ErrorText;
 
               } // end if(GrafTrac.API.GrafTrac_UpdateGrafContext() ...
               else
@@ -2883,11 +2877,11 @@ internal static class SRC_DataFileTools
 
       string[] CiDataStreamLineSet_Parsed;
 
-      string BCISFDS_DiagInfoLogFileFQP = Path.GetDirectoryName(BCISFDS_TargetCIFlatFileFQP);
-      string BCISFDS_DiagInfoLogFileName = Path.GetFileNameWithoutExtension(BCISFDS_SourceCIDataFileFQP);
+      string BCISFDS_TargetDataFilePath = Path.GetDirectoryName(BCISFDS_TargetCIFlatFileFQP);
+      string BCISFDS_SourceDataFileName = Path.GetFileNameWithoutExtension(BCISFDS_SourceCIDataFileFQP);
 
-      string DiagInfoLogFileFQP = Path.Combine(BCISFDS_DiagInfoLogFileFQP, BCISFDS_DiagInfoLogFileName) + ".LOG";
-      string FieldNameSetFileFQP = Path.Combine(BCISFDS_DiagInfoLogFileFQP, BCISFDS_DiagInfoLogFileName) + ".FLD";
+      string DiagInfoLogFileFQP = Path.Combine(BCISFDS_TargetDataFilePath, BCISFDS_SourceDataFileName) + ".LOG";
+      string FieldNameSetFileFQP = Path.Combine(BCISFDS_TargetDataFilePath, BCISFDS_SourceDataFileName) + ".FLD";
 
       string[] CiDataStreamLineSet = new string[0];
 
@@ -3215,24 +3209,24 @@ internal static class SRC_DataFileTools
         //
         // Remove empty rack option entries from the fixed field set
         //
-        int SchemaIniAntilock_Offs = 0, SchemaIniAntilock_Bds = DataDiscreteFrameHeaderSetPreFixedFieldsSet.Length, SchemaIniAntilock_Adj = 0;
+        int FixedFieldCompact_Offs = 0, FixedFieldCompact_Bds = DataDiscreteFrameHeaderSetPreFixedFieldsSet.Length, FixedFieldCompact_Adj = 0;
 
         // Compacts the fixed set by dropping empty rack-option names. After this, positions in the
         // set no longer line up with column positions in the source file.
-        string[] SchemaIniAntilock_Tmp = new string[SchemaIniAntilock_Bds];
+        string[] FixedFieldCompact_Tmp = new string[FixedFieldCompact_Bds];
 
-        for (; SchemaIniAntilock_Offs < SchemaIniAntilock_Bds; SchemaIniAntilock_Offs++)
+        for (; FixedFieldCompact_Offs < FixedFieldCompact_Bds; FixedFieldCompact_Offs++)
         {
-          if (DataDiscreteFrameHeaderSetPreFixedFieldsSet[SchemaIniAntilock_Offs] != "")
+          if (DataDiscreteFrameHeaderSetPreFixedFieldsSet[FixedFieldCompact_Offs] != "")
           {
-            SchemaIniAntilock_Tmp[SchemaIniAntilock_Offs - SchemaIniAntilock_Adj] = DataDiscreteFrameHeaderSetPreFixedFieldsSet[SchemaIniAntilock_Offs];
+            FixedFieldCompact_Tmp[FixedFieldCompact_Offs - FixedFieldCompact_Adj] = DataDiscreteFrameHeaderSetPreFixedFieldsSet[FixedFieldCompact_Offs];
             continue;
           }
-          SchemaIniAntilock_Adj++;
+          FixedFieldCompact_Adj++;
         } // end for() ...
 
-        Array.Resize(ref DataDiscreteFrameHeaderSetPreFixedFieldsSet, SchemaIniAntilock_Bds - SchemaIniAntilock_Adj);
-        Array.Copy(SchemaIniAntilock_Tmp, 0, DataDiscreteFrameHeaderSetPreFixedFieldsSet, 0, DataDiscreteFrameHeaderSetPreFixedFieldsSet.Length);
+        Array.Resize(ref DataDiscreteFrameHeaderSetPreFixedFieldsSet, FixedFieldCompact_Bds - FixedFieldCompact_Adj);
+        Array.Copy(FixedFieldCompact_Tmp, 0, DataDiscreteFrameHeaderSetPreFixedFieldsSet, 0, DataDiscreteFrameHeaderSetPreFixedFieldsSet.Length);
 
         //
         // Emit diagnostics 
@@ -4050,33 +4044,33 @@ internal static class SRC_DataFileTools
 
         // Optional columns follow Fan control at column 16 in header order, and each one that is
         // present takes the next position.
-        int IrrColumnOffset = 16;
+        int OptionalColumnOffset = 16;
 
         // Now walk the optional columns
         if (XenotestDataFileFieldNameSetLineRegExIrr34LeftString != "")
         {
-          AddXenotestFieldToForwardInfoToSet(XenotestDataFileFieldNameSetLineRegExIrr34LeftString, IrrColumnOffset, ref FieldToForwardInfoSet, ref FlatFileFieldNameSet);
-          IrrColumnOffset++;
+          AddXenotestFieldToForwardInfoToSet(XenotestDataFileFieldNameSetLineRegExIrr34LeftString, OptionalColumnOffset, ref FieldToForwardInfoSet, ref FlatFileFieldNameSet);
+          OptionalColumnOffset++;
         }
         if (XenotestDataFileFieldNameSetLineRegExIrr34CenterString != "")
         {
-          AddXenotestFieldToForwardInfoToSet(XenotestDataFileFieldNameSetLineRegExIrr34CenterString, IrrColumnOffset, ref FieldToForwardInfoSet, ref FlatFileFieldNameSet);
-          IrrColumnOffset++;
+          AddXenotestFieldToForwardInfoToSet(XenotestDataFileFieldNameSetLineRegExIrr34CenterString, OptionalColumnOffset, ref FieldToForwardInfoSet, ref FlatFileFieldNameSet);
+          OptionalColumnOffset++;
         }
         if (XenotestDataFileFieldNameSetLineRegExIrr34RightString != "")
         {
-          AddXenotestFieldToForwardInfoToSet(XenotestDataFileFieldNameSetLineRegExIrr34RightString, IrrColumnOffset, ref FieldToForwardInfoSet, ref FlatFileFieldNameSet);
-          IrrColumnOffset++;
+          AddXenotestFieldToForwardInfoToSet(XenotestDataFileFieldNameSetLineRegExIrr34RightString, OptionalColumnOffset, ref FieldToForwardInfoSet, ref FlatFileFieldNameSet);
+          OptionalColumnOffset++;
         }
         if (XenotestDataFileFieldNameSetLineRegExIrr42LeftString != "")
         {
-          AddXenotestFieldToForwardInfoToSet(XenotestDataFileFieldNameSetLineRegExIrr42LeftString, IrrColumnOffset, ref FieldToForwardInfoSet, ref FlatFileFieldNameSet);
-          IrrColumnOffset++;
+          AddXenotestFieldToForwardInfoToSet(XenotestDataFileFieldNameSetLineRegExIrr42LeftString, OptionalColumnOffset, ref FieldToForwardInfoSet, ref FlatFileFieldNameSet);
+          OptionalColumnOffset++;
         }
         if (XenotestDataFileFieldNameSetLineRegExOptString != "")
         {
-          AddXenotestFieldToForwardInfoToSet(XenotestDataFileFieldNameSetLineRegExOptString, IrrColumnOffset, ref FieldToForwardInfoSet, ref FlatFileFieldNameSet);
-          IrrColumnOffset++;
+          AddXenotestFieldToForwardInfoToSet(XenotestDataFileFieldNameSetLineRegExOptString, OptionalColumnOffset, ref FieldToForwardInfoSet, ref FlatFileFieldNameSet);
+          OptionalColumnOffset++;
         }
 
         // now frob it into a Ci-Series capable data file...
