@@ -1,5 +1,4 @@
 using System;
-using SYS = System;
 using System.Diagnostics;
 using System.Threading;
 
@@ -157,7 +156,7 @@ internal static class DBGT
   /// </summary>
   internal static void ODByteArrayHorzi (byte[] ODBAHi_ByteArrayRef, int ODBAHi_ByteArrayLen, int ODBAHi_BytesPerLine)
   { int ODBAHi_i = 0;
-    String ODBAHi_ChErepRow = "";
+    String ODBAHi_TextRow = "";
     Byte ODBAHi_ChCurrent;
     bool ODBAHi_RowJustOutputed = false;
     int ODBAHi_Remainder;
@@ -165,20 +164,20 @@ internal static class DBGT
     ODSi("");
     while (ODBAHi_i < ODBAHi_ByteArrayLen)
     { ODBAHi_ChCurrent = ODBAHi_ByteArrayRef[ODBAHi_i];
-      ODS(SYS.Convert.ToInt32(ODBAHi_ChCurrent).ToString("X2"));
+      ODS(ODBAHi_ChCurrent.ToString("X2"));
       ODS(" ");
       if ((ODBAHi_ChCurrent<32) || (ODBAHi_ChCurrent>126))
       { ODBAHi_ChCurrent = 46;  // 46 == '.'
       }
-      ODBAHi_ChErepRow += SYS.Convert.ToChar(ODBAHi_ChCurrent);
+      ODBAHi_TextRow += (char) ODBAHi_ChCurrent;
           
       ODBAHi_i++;
 
       Math.DivRem(ODBAHi_i, ODBAHi_BytesPerLine, out ODBAHi_Remainder);
       if (ODBAHi_Remainder == 0)
       { ODS(" ");
-        ODSN(ODBAHi_ChErepRow);
-        ODBAHi_ChErepRow = "";
+        ODSN(ODBAHi_TextRow);
+        ODBAHi_TextRow = "";
         ODSi("");
         ODBAHi_RowJustOutputed = true;
       }
@@ -197,7 +196,7 @@ internal static class DBGT
       }
 
       ODS(" ");
-      ODSN(ODBAHi_ChErepRow);
+      ODSN(ODBAHi_TextRow);
     }
   }
 
@@ -263,7 +262,7 @@ internal static class DBGT
     while (ODSSp_i < ODSSp_il)
     { ODSSp_Char1 = ODSSp_StringToShow.ToCharArray(ODSSp_i, 1);
       // Characters outside 32 to 126 are shown as a hex code; a tab becomes "<09>".
-      if (((int) ODSSp_Char1[0]>=32) && ((int) ODSSp_Char1[0]<=126))
+      if ((ODSSp_Char1[0]>=32) && (ODSSp_Char1[0]<=126))
       { ODSSp_StringToShow2 += ODSSp_Char1[0].ToString();
       }
       else

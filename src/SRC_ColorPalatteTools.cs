@@ -29,8 +29,8 @@ internal static class SRC_ColorPalatteTools
   /// The count assumes the KnownColor values from AliceBlue through YellowGreen are consecutive;
   /// both ends count, hence the +1.
   /// </summary>
-  private static int _ColorPallateTools_DefaultColorCnt = (int) _ColorPalatteTools_DefaultColorRng_END - (int) _ColorPalatteTools_DefaultColorRng_START + 1;
-  private static Color[] _ColorPalatteTools_DefaultColorSet = (Color[]) Array.CreateInstance(typeof(Color), _ColorPallateTools_DefaultColorCnt);
+  private static int _ColorPalatteTools_DefaultColorCnt = (int) _ColorPalatteTools_DefaultColorRng_END - (int) _ColorPalatteTools_DefaultColorRng_START + 1;
+  private static Color[] _ColorPalatteTools_DefaultColorSet = new Color[_ColorPalatteTools_DefaultColorCnt];
 
   /// <summary>
   /// Must run before LoadColorSet falls back to defaults; until then the set holds only Color.Empty
@@ -40,7 +40,7 @@ internal static class SRC_ColorPalatteTools
   { int i, il;
     KnownColor KC;
 
-    i = 0; il = _ColorPallateTools_DefaultColorCnt;
+    i = 0; il = _ColorPalatteTools_DefaultColorCnt;
     KC = _ColorPalatteTools_DefaultColorRng_START;
     while (i < il)
     { _ColorPalatteTools_DefaultColorSet[i] = Color.FromKnownColor(KC);
@@ -117,7 +117,7 @@ internal static class SRC_ColorPalatteTools
       }
       else
       { DBGT.ODSi(".Allocate byte buffer...");
-        LCS_ColorPaletteRawImgBuf = (byte[]) Array.CreateInstance(typeof(byte), LCS_ColorPaletteRawImgFileSize);
+        LCS_ColorPaletteRawImgBuf = new byte[LCS_ColorPaletteRawImgFileSize];
         DBGT.ODSN("OK");
 
         DBGT.ODSi(".Read file bytes...");
@@ -126,8 +126,8 @@ internal static class SRC_ColorPalatteTools
         LCS_ErrorText = "";
       }
     }
-    catch (Exception ExcLCS_ColorPaletteBitmap)
-    { LCS_ErrorText = ExcLCS_ColorPaletteBitmap.Message;
+    catch (Exception ExcLCS_ColorPaletteFile)
+    { LCS_ErrorText = ExcLCS_ColorPaletteFile.Message;
       DBGT.ODSN(LCS_ErrorText);
     }
       
@@ -151,7 +151,7 @@ internal static class SRC_ColorPalatteTools
           G = LCS_ColorPaletteRawImgBuf[i+SigLen+1];
           B = LCS_ColorPaletteRawImgBuf[i+SigLen+0];
 
-          // Extend Arrray for Color Entries
+          // Extend array for Color Entries
           Array.Resize<Color> (ref LCS_TargetColorSet, LCS_TargetColorSet.Length+1);
           LCS_TargetColorSet[LCS_TargetColorSet.Length-1] = Color.FromArgb(R,G,B);
 
@@ -175,7 +175,7 @@ internal static class SRC_ColorPalatteTools
 
     if      (LCS_ErrorText == "") { RV = CPToolsBoolWithErrType.CPBoolWErr_TRUE; }
     else if (LCS_UseDefaultAsErrorFallback) 
-    { Array.Resize<Color> (ref LCS_TargetColorSet, _ColorPallateTools_DefaultColorCnt);
+    { Array.Resize<Color> (ref LCS_TargetColorSet, _ColorPalatteTools_DefaultColorCnt);
       _ColorPalatteTools_DefaultColorSet.CopyTo(LCS_TargetColorSet, 0);
       RV = CPToolsBoolWithErrType.CPBoolWErr_FALSE;
     }

@@ -3004,7 +3004,7 @@ internal static class SRC_DataFileTools
 
         if ((CiDataStreamLineSet[0].Contains("Ci5000")) && !BCISFDS_IsLegacyFile)
         {
-          RackOptCountReCalc = 4;
+          RackOptCountReCalc = DataFileTools_Ci_FixedContentMaxRackOptIDCount;
         } // end if((CiDataStreamLineSet[0].Contains("Ci5000")) && !BCISFDS_IsLegacyFile) ... 
         else
         {

@@ -14,7 +14,7 @@ namespace InSight
     static void Main ()
     {
       String PGM_Main_ErrorText = "<Undefined>";
-      String PGM_PathQ = "";
+      String PGM_Main_OKBoxText = "";
       byte  PGM_Main_GTVer_Major,PGM_Main_GTVer_Minor,PGM_Main_GTVer_Rev;
       String PGM_Main_GTVer_BuildStamp,PGM_Main_GTVer_DotNetStr;
 
@@ -26,7 +26,7 @@ namespace InSight
 
       // Init UI-less programmatic assets...
       if (!_InSight_Globals.InitGlobals_InSight (out PGM_Main_ErrorText))
-      { PGM_PathQ = PGM_Main_ErrorText;
+      { PGM_Main_OKBoxText = PGM_Main_ErrorText;
       }
 
       // Init color palette assets...
@@ -39,11 +39,11 @@ namespace InSight
         // The default colours were filled just above, so the fallback in LoadColorSet has real
         // colours. This call blocks until the main window closes.
         Application.Run(new FRM_InSightAppWin());
-        PGM_PathQ = "";
+        PGM_Main_OKBoxText = "";
       }
       
       // Only failed global setup leaves text here, and in that case Run was never reached.
-      if (PGM_PathQ != "") { LIB_Dialogs.DoOKBox("WXView Reader", PGM_PathQ); }
+      if (PGM_Main_OKBoxText != "") { LIB_Dialogs.DoOKBox("WXView Reader", PGM_Main_OKBoxText); }
       return;
     }
   }
