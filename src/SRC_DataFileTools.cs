@@ -1267,9 +1267,9 @@ internal static class SRC_DataFileTools
         int DataFile_Lines_GenFileOffs = 1;   // skip header line
         int DataFile_Lines_GenFileBounds = DataFile_Lines.Length;
 
-        string LastFrameTag = "";
-        int FlatFieldEntryIndex = 0;
-        int FlatFieldEntryCount = 5;
+        string LastClumpOrgTime = "";
+        int ClumpReadingCount = 0;
+        int ExpectedClumpReadingCount = 5;
 
         // Track tagged readings per clump
         int ClumpTagCount = 0;
@@ -1370,8 +1370,8 @@ internal static class SRC_DataFileTools
 
           // The first data line seeds the frame marker, so the first line never counts as the
           // start of a new clump.
-          if (LastFrameTag == "")
-            LastFrameTag = S3T_OrgTime;
+          if (LastClumpOrgTime == "")
+            LastClumpOrgTime = S3T_OrgTime;
 
           //
           // Now determine field content...test results may vary without warning, so
@@ -1418,18 +1418,18 @@ internal static class SRC_DataFileTools
           // A clump is a run of consecutive lines that share the same original time value. On a
           // change, the clump just finished is checked for 5 readings and 1 recognized tag before
           // the counters reset.
-          if (S3T_OrgTime != LastFrameTag)
+          if (S3T_OrgTime != LastClumpOrgTime)
           {
-            if (FlatFieldEntryIndex != FlatFieldEntryCount)
+            if (ClumpReadingCount != ExpectedClumpReadingCount)
             {
-              LogLine = " # Line " + (DataFile_Lines_GenFileOffs + 1).ToString("0000") + "...UNEXPECTED CLUMP READING COUNT...(Expected=" + FlatFieldEntryCount.ToString() + "/Actual=" + FlatFieldEntryIndex.ToString() + ")..." + S3T_DataFileLine;
+              LogLine = " # Line " + (DataFile_Lines_GenFileOffs + 1).ToString("0000") + "...UNEXPECTED CLUMP READING COUNT...(Expected=" + ExpectedClumpReadingCount.ToString() + "/Actual=" + ClumpReadingCount.ToString() + ")..." + S3T_DataFileLine;
 
               if (WriteDiagInfoLine(DiagInfoLogFileStream, LogLine, out BTRDFS3T_ErrorText, true) != true)
                 return (false);
 
               UnexpectedClumpReadingCount++;
 
-            } // end if(FlatFieldEntryIndex != FlatFieldEntryCount) ...
+            } // end if(ClumpReadingCount != ExpectedClumpReadingCount) ...
 
             if (ClumpTagCount != ExpectedClumpTagCount)
             {
@@ -1445,13 +1445,13 @@ internal static class SRC_DataFileTools
             } // end if(ClumpTagCount != ExpectedClumpTagCount) ...
 
             // reset for new frame
-            FlatFieldEntryIndex = 0;
+            ClumpReadingCount = 0;
             ClumpTagCount = 0;
-            LastFrameTag = S3T_OrgTime;
+            LastClumpOrgTime = S3T_OrgTime;
             // The clump count covers completed clumps only. The last clump never gets a change of
             // original time, so it is neither counted nor checked.
             DataFile_Lines_ClumpCount++; // accumulates total frames
-          } // end if(S3T_OrgTime != LastFrameTag) ...
+          } // end if(S3T_OrgTime != LastClumpOrgTime) ...
 
           string TrgDatSrc_Field_TagTemp;
 
@@ -1498,7 +1498,7 @@ internal static class SRC_DataFileTools
 
             return (false);
           }
-          FlatFieldEntryIndex++;
+          ClumpReadingCount++;
 
           if (AccumDataFileTagNameSet_IsRecognizedTag == true)
             ClumpTagCount++;
@@ -1787,7 +1787,7 @@ internal static class SRC_DataFileTools
         int TotalValidReadingCount = 0;
 
         bool EmptyFrame = true;
-        bool ResetDuplicateFrameReadingState = true;
+        bool ResetFrameReadingSet = true;
 
         //
         // Build and write target file fields...
@@ -1833,13 +1833,13 @@ internal static class SRC_DataFileTools
         {
           // Slots are cleared only after a frame has been written. Frames are delimited by REFTAG
           // lines, not by time.
-          if (ResetDuplicateFrameReadingState == true)
+          if (ResetFrameReadingSet == true)
           {
-            for (int ResetDuplicateFrameReadingState_Offs = 0; ResetDuplicateFrameReadingState_Offs < FrameReadingSet.Length; ResetDuplicateFrameReadingState_Offs++)
+            for (int ResetFrameReadingSet_Offs = 0; ResetFrameReadingSet_Offs < FrameReadingSet.Length; ResetFrameReadingSet_Offs++)
             {
-              FrameReadingSet[ResetDuplicateFrameReadingState_Offs] = float.MaxValue;
+              FrameReadingSet[ResetFrameReadingSet_Offs] = float.MaxValue;
             }
-            ResetDuplicateFrameReadingState = false;
+            ResetFrameReadingSet = false;
           }
 
           if (EmptyFrame == true)
@@ -2022,13 +2022,13 @@ internal static class SRC_DataFileTools
             TotalFrameCount++;
 
             EmptyFrame = true;
-            ResetDuplicateFrameReadingState = true;
+            ResetFrameReadingSet = true;
           } // end if(S3T_GotTag == _DataFileTools_ReferenceTagName) ...
 
         } // end for(DataFile_Lines_GenFileOffs = 1; ...
 
         // Check for a bad exit...
-        if ((ResetDuplicateFrameReadingState == false) && (WriteDiagInfoLine(DiagInfoLogFileStream, " # LAST FRAME INCOMPLETE", out BPADFS3T_ErrorText, true) != true))
+        if ((ResetFrameReadingSet == false) && (WriteDiagInfoLine(DiagInfoLogFileStream, " # LAST FRAME INCOMPLETE", out BPADFS3T_ErrorText, true) != true))
         {
           return (false);
         }
